@@ -9,6 +9,15 @@ namespace TelveLor
 	{
 		#region Utl-內部函數
 		/// <summary>
+		/// Runs once when the library is loaded, before any class of it asks for code page 950,
+		/// which .NET serves only through the registered code pages provider.
+		/// </summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterCodePages()
+		{
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+		}
+		/// <summary>
 		/// Blank or all-whitespace bytes give 0 rather than an exception. Any other text that is
 		/// not an integer still throws from Convert.ToInt32.
 		/// </summary>

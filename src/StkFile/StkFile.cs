@@ -141,16 +141,15 @@ namespace TelveLor.StkFile
 		
 		/// <summary>
 		/// Empty tokens from repeated separators are skipped. A line with the wrong number of
-		/// tokens returns -1. A wrong token count makes s[tempCount] overflow only when there are
-		/// more than 16 tokens, which throws. Bad numbers throw from Convert.
+		/// tokens returns -1. Bad numbers throw from Convert.
 		/// </summary>
 		public int Append( string SourceData , char [] SplitChar )
 		{
 			int tempCount;
 			StkFileStruct tempData = new StkFileStruct();
-			string [] s = new string [StkFileStruct.fieldCount];
-
 			string [] source = SourceData.Split(SplitChar);
+			string [] s = new string [source.Length];
+
 			tempCount=0;
 			foreach (string tempString in source)
 			{ 

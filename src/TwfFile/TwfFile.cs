@@ -115,16 +115,16 @@ namespace TelveLor.TwfFile
 		}
 		
 		/// <summary>
-		/// A line needs exactly 9 tokens. Fewer gives -1 and more throws. The token at position 7
+		/// A line needs exactly 9 tokens. Fewer or more gives -1. The token at position 7
 		/// must fit in a short, or Convert throws.
 		/// </summary>
 		public int Append( string SourceData , char [] SplitChar )
 		{
 			int tempCount;
 			TwfFileStruct tempData = new TwfFileStruct();
-			string [] s = new string [TwfFileStruct.fieldCount];
-
 			string [] source = SourceData.Split(SplitChar);
+			string [] s = new string [source.Length];
+
 			tempCount=0;
 			foreach (string tempString in source)
 			{ 
