@@ -86,7 +86,7 @@ namespace TelveLor
 			try
 			{
 				// Lines are decoded as code page 950, matching what SaveToFile writes.
-				StreamReader sr=new StreamReader(FileName , System.Text.Encoding.GetEncoding(950));	
+				using StreamReader sr=new StreamReader(tempFileName , System.Text.Encoding.GetEncoding(950));	
 				while ((tempStr=sr.ReadLine()) != null)
 					TargetList.Add(tempStr);
 				sr.Close();
@@ -106,7 +106,7 @@ namespace TelveLor
 			string tempFileName=FileName.Trim();
 			try
 			{
-				StreamWriter sw=new StreamWriter(FileName , false , System.Text.Encoding.GetEncoding(950));	
+				using StreamWriter sw=new StreamWriter(tempFileName , false , System.Text.Encoding.GetEncoding(950));	
 				for (int i=0;i<SourceList.Count;i++)
 					sw.WriteLine( (string)SourceList[i]);
 				sw.Close();

@@ -17,6 +17,7 @@ namespace TelveLor.LonFile
         public LonFile()
         {
             lonArray = new ArrayList();
+            fileName = "";
         }
 
         /// <summary>
@@ -149,7 +150,7 @@ namespace TelveLor.LonFile
                 return false;
             try
             {
-                FileStream stream =new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                using FileStream stream =new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 // A file whose length is not a whole number of records is rejected without loading
                 // anything.
                 if (stream.Length % LonFileStruct.recordSize != 0)
@@ -244,7 +245,7 @@ namespace TelveLor.LonFile
             {
                 // FileMode.Create truncates an existing file, and this happens only after every
                 // record has been serialized to memory.
-                FileStream stream =new FileStream(FileName, FileMode.Create);
+                using FileStream stream =new FileStream(FileName.Trim(), FileMode.Create);
                 lonFileStream.WriteTo(stream);
                 stream.Close();
                 writer.Close();
@@ -262,7 +263,7 @@ namespace TelveLor.LonFile
         public bool UpdateFile()
         {
             // Uses the name from the last load; with the parameterless constructor and no load the
-            // name is null.
+            // name is empty and false is returned.
             return SaveToFile(fileName);
         }
     }

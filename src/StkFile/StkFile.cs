@@ -76,6 +76,7 @@ namespace TelveLor.StkFile
 		public StkFile()
 		{
 			this.stkArray = new ArrayList();
+			this.fileName = "";
 		}
 		public StkFile(string FileName)
 		{
@@ -220,7 +221,7 @@ namespace TelveLor.StkFile
 
 			try
 			{
-				System.IO.FileStream fs=new System.IO.FileStream ( this.fileName , System.IO.FileMode.Open , FileAccess.Read ); 
+				using System.IO.FileStream fs=new System.IO.FileStream ( this.fileName , System.IO.FileMode.Open , FileAccess.Read ); 
 				// A length that is not a whole number of 64-byte records is rejected before
 				// anything is parsed. The list stays cleared.
 				if ( fs.Length%StkFileStruct.recordSize != 0 )
@@ -316,7 +317,7 @@ namespace TelveLor.StkFile
 			try
 			{
 				//declare a file strean
-				System.IO.FileStream fs=new System.IO.FileStream ( FileName , System.IO.FileMode.Create );
+				using System.IO.FileStream fs=new System.IO.FileStream ( FileName.Trim() , System.IO.FileMode.Create );
 				//將記憶體讀入檔案
 				memStream.WriteTo( fs );
 				//關閉檔案

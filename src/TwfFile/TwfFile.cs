@@ -56,6 +56,7 @@ namespace TelveLor.TwfFile
 		public TwfFile()
 		{
 			this.twfArray = new ArrayList();
+			this.fileName = "";
 		}
 		public TwfFile(string FileName)
 		{
@@ -176,7 +177,7 @@ namespace TelveLor.TwfFile
 
 			try
 			{
-				System.IO.FileStream fs=new System.IO.FileStream ( this.fileName , System.IO.FileMode.Open , FileAccess.Read ); 
+				using System.IO.FileStream fs=new System.IO.FileStream ( this.fileName , System.IO.FileMode.Open , FileAccess.Read ); 
 				// Rejects any file whose length is not a multiple of 34 bytes.
 				if ( fs.Length%TwfFileStruct.recordSize != 0 )
 				{
@@ -260,7 +261,7 @@ namespace TelveLor.TwfFile
 			try
 			{
 				//declare a file strean
-				System.IO.FileStream fs=new System.IO.FileStream ( FileName , System.IO.FileMode.Create );
+				using System.IO.FileStream fs=new System.IO.FileStream ( FileName.Trim() , System.IO.FileMode.Create );
 				//將記憶體讀入檔案
 				memStream.WriteTo( fs );
 				//關閉檔案
