@@ -23,7 +23,6 @@ namespace TelveLor.IniFiles
 			{
 				this.sectionString="";
 				this.valueArray=new ArrayList();
-				this.valueArray.Clear();
 			}
 		}
 
@@ -254,10 +253,10 @@ namespace TelveLor.IniFiles
 			if (tempInt<0)
 				return Default;
 
-			int sectionIndex=IndexOfName(tempInt , Ident);
-			if (sectionIndex>=0)
+			int identIndex=IndexOfName(tempInt , Ident);
+			if (identIndex>=0)
 			{
-				string tempString = (string)((TIniFile.IniData)sectionArray[tempInt]).valueArray[sectionIndex] ;
+				string tempString = (string)((TIniFile.IniData)sectionArray[tempInt]).valueArray[identIndex] ;
 				tempString = Utl.Values(tempString);
 				return tempString;
 			}
@@ -273,13 +272,13 @@ namespace TelveLor.IniFiles
 			if ( SourceList==null)
 				return;
 			string tempString;
-			bool bigFlag;
+			bool sectionFlag;
 
 			ArrayList tempArray=null;
 
 			for (int i=0;i<SourceList.Count;i++)
 			{
-				bigFlag=false;
+				sectionFlag=false;
 				tempString = ((string)SourceList[i]).Trim();
 				//SectionString
 				if ( tempString.Length!=0 )
@@ -287,16 +286,16 @@ namespace TelveLor.IniFiles
 						if ( tempString[0] == '[' && tempString[tempString.Length-1] == ']' )
 						{
 							tempString = tempString.Substring(1,tempString.Length-2).Trim();
-							// Header lines themselves are not stored; bigFlag keeps them out of
+							// Header lines themselves are not stored; sectionFlag keeps them out of
 							// the value list.
 							tempArray=AddSection(tempString);
-							bigFlag=true;
+							sectionFlag=true;
 						}
 				//設定一般格式
 				if (tempArray==null)
 					preMarkArray.Add(tempString);
 				else
-					if ( !bigFlag )
+					if ( !sectionFlag )
 						if (tempString.IndexOf("=")>0)
 							tempArray.Add ( Utl.Names(tempString)+"="+Utl.Values(tempString) );
 						else
@@ -360,7 +359,7 @@ namespace TelveLor.IniFiles
 		public void WriteString (string Section , string Ident , string Value)
 		{
 			int i;
-			int sectionIndex;
+			int identIndex;
 			ArrayList tempArray;
 
 			i=this.IndexOf (Section);
@@ -368,10 +367,10 @@ namespace TelveLor.IniFiles
 			if (i>=0)
 			{
 				tempArray=((TIniFile.IniData)this.sectionArray[i]).valueArray;
-				sectionIndex=IndexOfName(i , Ident);
+				identIndex=IndexOfName(i , Ident);
 
-				if (sectionIndex>=0)
-					tempArray[sectionIndex] = Ident+"="+Value ;
+				if (identIndex>=0)
+					tempArray[identIndex] = Ident+"="+Value ;
 				else
 					tempArray.Add ( Ident+"="+Value );
 			}
