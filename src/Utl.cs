@@ -37,7 +37,7 @@ namespace TelveLor
 			string tempString =Big5BytesToString(bytes,index,count).Trim();
 			if ( tempString.Length==0)
 				return 0;
-			return System.Convert.ToInt32(tempString.Trim());
+			return System.Convert.ToInt32(tempString);
 		}
 		/// <summary>
 		/// Blank input gives 0. The parse uses the current culture's decimal separator.
@@ -47,14 +47,14 @@ namespace TelveLor
 			string tempString =Big5BytesToString(bytes).Trim();
 			if ( tempString.Length==0)
 				return 0;
-			return System.Convert.ToSingle(tempString.Trim());
+			return System.Convert.ToSingle(tempString);
 		}
 		public static float Big5BytesToFloat( byte [] bytes , int index , int count )
 		{
 			string tempString =Big5BytesToString(bytes,index,count).Trim();
 			if ( tempString.Length==0)
 				return 0;
-			return System.Convert.ToSingle(tempString.Trim());
+			return System.Convert.ToSingle(tempString);
 		}
 		/// <summary>
 		/// Code page 950 is used for every text conversion in this library, so bytes written by one

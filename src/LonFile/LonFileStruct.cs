@@ -44,10 +44,10 @@ namespace TelveLor.LonFile
 			// Filled with spaces (32), so an unset symbol prints as blank instead of NUL
 			// characters.
 			this.limitSymbol = new byte [4];
-			this.limitSymbol[0] = this.limitSymbol[1] = this.limitSymbol[2] = this.limitSymbol[3] = (byte)32;
+			this.limitSymbol[0] = this.limitSymbol[1] = this.limitSymbol[2] = this.limitSymbol[3] = 32;
 			this.meltdownQuantity = 0;
 			this.otherSymbol = new byte [4];
-			this.otherSymbol[0] = this.otherSymbol[1] = this.otherSymbol[2] = this.otherSymbol[3] = (byte)32;
+			this.otherSymbol[0] = this.otherSymbol[1] = this.otherSymbol[2] = this.otherSymbol[3] = 32;
 			this.reserve1 = 0;
 			this.reserve2 = 0;
 		}

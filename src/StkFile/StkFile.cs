@@ -293,8 +293,7 @@ namespace TelveLor.StkFile
 			//write the data to memory
 			for (i=0;i<this.stkArray.Count;i++)
 			{
-				StkFileStruct tempData = null;
-				tempData  = (StkFileStruct)this.stkArray[i];
+				StkFileStruct tempData = (StkFileStruct)this.stkArray[i];
 				
 				writer.Write( tempData.date );
 				writer.Write( tempData.openCost );

@@ -242,8 +242,7 @@ namespace TelveLor.TwfFile
 			//write the data to memory
 			for (i=0;i<this.twfArray.Count;i++)
 			{
-				TwfFileStruct tempData = null;
-				tempData  = (TwfFileStruct)this.twfArray[i];
+				TwfFileStruct tempData = (TwfFileStruct)this.twfArray[i];
 				
 				writer.Write( tempData.date );
 				writer.Write( tempData.issueQuantity );
